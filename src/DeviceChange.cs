@@ -25,7 +25,7 @@ public class DeviceChange : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-
+        StartCoroutine(CheckForChange());
     }
 
     public static void DoOrientationChange(DeviceOrientation orientation) {

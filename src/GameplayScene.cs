@@ -472,7 +472,7 @@ public class GameplayScene : MyUGUIScene
 
 
                 #region Update ListCardInDeckIDs
-                for (int i = 0; i < stateData.ListCardInDeckIDs.Count; i++)
+                for (int i = stateData.ListCardInDeckIDs.Count - 1; i >= 0; i--)
                 {
                     _cardIDs.Push(stateData.ListCardInDeckIDs[i]);
                 }
@@ -835,7 +835,7 @@ public class GameplayScene : MyUGUIScene
         for (int i = 0; i < _listFoundationPiles.Count; i++)
         {
             var foundationPile = _listFoundationPiles[i];
-            if (LogicHandler.IsRightMove(foundationPile.LastCard, selectedCard))
+            if (LogicHandler.IsRightMove(foundationPile.LastCard, selectedCard, true))
             {
                 cardPileIndex = i; // The destination
                 isCanPutCardInFoundationPile = true;
@@ -1126,7 +1126,7 @@ public class GameplayScene : MyUGUIScene
                 {
                     FoundationPile destinationFoundationPile = _listFoundationPiles[newPileIndex];
                     // Check right or wrong put
-                    if (LogicHandler.IsRightMove(destinationFoundationPile.LastCard, selectedCard))
+                    if (LogicHandler.IsRightMove(destinationFoundationPile.LastCard, selectedCard, true))
                     {
                         UndoData tempUndoData = LogicHandler.MoveCardToFoundationPile(selectedCard, destinationFoundationPile, _stackUndo);
                         tempUndoData.OldPosition = _selectedCardPosition;
@@ -1601,7 +1601,7 @@ public class GameplayScene : MyUGUIScene
 
             for (int i = 0; i < _listFoundationPiles.Count; i++)
             {
-                if (LogicHandler.IsRightMove(_listFoundationPiles[i].LastCard, card))
+                if (LogicHandler.IsRightMove(_listFoundationPiles[i].LastCard, card, true))
                 {
                     Debug.Log("Have hint: list card deck -> foundation pile: " + i + " card index: " + i);
                     totalDelay += _highLightTime;
@@ -1750,7 +1750,7 @@ public class GameplayScene : MyUGUIScene
             {
                 foreach (var foundationPile in _listFoundationPiles)
                 {
-                    while (cardPile.LastCard != null && LogicHandler.IsRightMove(foundationPile.LastCard, cardPile.LastCard))
+                    while (cardPile.LastCard != null && LogicHandler.IsRightMove(foundationPile.LastCard, cardPile.LastCard, true))
                     {
                         Card selectedCard = cardPile.LastCard;
                         // Check card can collect
@@ -1787,7 +1787,7 @@ public class GameplayScene : MyUGUIScene
                 for (int j = 0; j < _listFoundationPiles.Count; j++)
                 {
                     var foundationPile = _listFoundationPiles[j];
-                    while (_listCardOutDeck.Count > 0 && LogicHandler.IsRightMove(foundationPile.LastCard, _listCardOutDeck[_listCardOutDeck.Count - 1]))
+                    while (_listCardOutDeck.Count > 0 && LogicHandler.IsRightMove(foundationPile.LastCard, _listCardOutDeck[_listCardOutDeck.Count - 1], true))
                     {
                         Card selectedCard = _listCardOutDeck[_listCardOutDeck.Count - 1];
                         LogicHandler.MoveCardToFoundationPile(selectedCard, foundationPile, _stackUndo);
@@ -1821,7 +1821,7 @@ public class GameplayScene : MyUGUIScene
                 for (int j = 0; j < _listFoundationPiles.Count; j++)
                 {
                     var foundationPile = _listFoundationPiles[j];
-                    while (_listCardOutDeck.Count > 0 && LogicHandler.IsRightMove(foundationPile.LastCard, _listCardOutDeck[_listCardOutDeck.Count - 1]))
+                    while (_listCardOutDeck.Count > 0 && LogicHandler.IsRightMove(foundationPile.LastCard, _listCardOutDeck[_listCardOutDeck.Count - 1], true))
                     {
                         Card selectedCard = _listCardOutDeck[_listCardOutDeck.Count - 1];
                         LogicHandler.MoveCardToFoundationPile(selectedCard, foundationPile, _stackUndo);

@@ -11,15 +11,15 @@ namespace UnityEngine
     {
         private static int _nextId;
         private readonly int _id = ++_nextId;
-        private string _name;
+        internal string _name;
         internal bool _destroyed;
 
         public string name
         {
-            get { return this is Component c ? c.gameObject._name : _name; }
+            get { return this is Component c ? c._gameObject._name : _name; }
             set
             {
-                if (this is Component c) c.gameObject._name = value;
+                if (this is Component c) c._gameObject._name = value;
                 else _name = value;
             }
         }
@@ -56,7 +56,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            return other is Object o ? this == o : other is null && _destroyed;
+            return ReferenceEquals(this, other);
         }
 
         public override int GetHashCode()
@@ -171,11 +171,12 @@ namespace UnityEngine
 
         internal static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
+            if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
         // False when Unity would not serialize a value of this type (the copy keeps its default).
+        // As Unity's, a copy has no null strings, lists or [Serializable] objects.
         private static bool TryCopyValue(object value, Type type, Dictionary<Object, Object> map, int depth, out object copy)
         {
             copy = value;
@@ -184,14 +185,18 @@ namespace UnityEngine
                 if (value is Object o && map.TryGetValue(o, out Object mapped)) copy = mapped;
                 return true;
             }
-            if (type.IsPrimitive || type.IsEnum || type.IsValueType || type == typeof(string)) return true;
+            if (type == typeof(string))
+            {
+                copy = value ?? "";
+                return true;
+            }
+            if (type.IsValueType) return true;
             Type element = type.IsArray ? type.GetElementType()
                 : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
             if (element != null)
             {
-                if (value == null) return true;
                 var items = new List<object>();
-                foreach (object item in (IList)value)
+                foreach (object item in (IList)value ?? Array.Empty<object>())
                 {
                     if (!TryCopyValue(item, element, map, depth, out object itemCopy)) return false;
                     items.Add(itemCopy);
@@ -205,10 +210,11 @@ namespace UnityEngine
                 copy = list;
                 return true;
             }
-            if (!type.IsClass || type.IsAbstract || !type.IsDefined(typeof(SerializableAttribute), false)) return false;
-            if (value == null || depth >= 10) return true;
-            copy = Activator.CreateInstance(value.GetType(), true);
-            CopySerializedFields(value, copy, map, depth + 1);
+            if (type.IsAbstract || typeof(Delegate).IsAssignableFrom(type) || (type.Namespace ?? "").StartsWith("System")
+                || !type.IsDefined(typeof(SerializableAttribute), false)) return false;
+            if (depth >= 10) return true;
+            copy = Activator.CreateInstance(value?.GetType() ?? type, true);
+            if (value != null) CopySerializedFields(value, copy, map, depth + 1);
             return true;
         }
 
