@@ -1,6 +1,4 @@
-using MyClasses;
 using MyClasses.UI;
-using UnityEngine;
 
 /// <summary>
 /// Level select scene. It only holds the UILevel cells of its view, which wire their own clicks

@@ -1,5 +1,4 @@
-// Stand-in for Unity's PlayerPrefs: saved values in a JSON file (KLONDIKE_PREFS, default ~/.klondike/playerprefs.json),
-// read on first use and written on every change.
+// Stand-in for Unity's PlayerPrefs: a JSON file (KLONDIKE_PREFS, default ~/.klondike/playerprefs.json), read once, written on every change.
 using System;
 using System.IO;
 using System.Text.Json.Nodes;
