@@ -35,10 +35,16 @@ public class Card : MonoBehaviour, IPointerClickHandler, IDragHandler, IEndDragH
     Image _imgCard;
 
     [SerializeField]
-    Text _txtNumber;
+    Text[] _txtNumbers;
+
+    [SerializeField]
+    Image[] _imgSuits;
 
     [SerializeField]
     GameObject _goHint;
+
+    [SerializeField]
+    GameObject _goEffect;
 
     int _cardID;
     bool _isBack = true;
@@ -173,7 +179,7 @@ public class Card : MonoBehaviour, IPointerClickHandler, IDragHandler, IEndDragH
 
     public void ChangeCardBack() {
         _imgCard.sprite = GameController.Instance.GetCardBack();
-        _txtNumber.gameObject.SetActive(false);
+        ShowCorners(false);
     }
 
     /// <summary>
@@ -187,26 +193,45 @@ public class Card : MonoBehaviour, IPointerClickHandler, IDragHandler, IEndDragH
         }
 
         _imgCard.sprite = GameController.Instance.GetCardTypeByNumber(CardNumber, (int)CardType);
-        _txtNumber.gameObject.SetActive(true);
-        _txtNumber.font = GameController.Instance.GetCardFont();
-        _txtNumber.fontSize = GameController.Instance.FontSize;
-        _txtNumber.color = CardColorType == ECardColorType.Black ? new Color(0, 0, 0) : new Color(1, 0, 0);
+        ShowCorners(true);
+        string rank;
         switch (CardNumber) {
             case 1:
-                _txtNumber.text = "A";
+                rank = "A";
                 break;
             case 11:
-                _txtNumber.text = "J";
+                rank = "J";
                 break;
             case 12:
-                _txtNumber.text = "Q";
+                rank = "Q";
                 break;
             case 13:
-                _txtNumber.text = "K";
+                rank = "K";
                 break;
             default:
-                _txtNumber.text = CardNumber.ToString();
+                rank = CardNumber.ToString();
                 break;
+        }
+        foreach (Text txtNumber in _txtNumbers) {
+            txtNumber.text = rank;
+            txtNumber.font = GameController.Instance.GetCardFont();
+            txtNumber.fontSize = GameController.Instance.FontSize;
+            txtNumber.color = CardColorType == ECardColorType.Black ? new Color(0, 0, 0) : new Color(1, 0, 0);
+        }
+        foreach (Image imgSuit in _imgSuits) {
+            imgSuit.sprite = GameController.Instance.GetCardType((int)CardType, GameController.Instance.CurrentFrontTheme);
+        }
+    }
+
+    /// <summary>
+    /// The rank and suit corners show only on a face-up card.
+    /// </summary>
+    void ShowCorners(bool isShow) {
+        foreach (Text txtNumber in _txtNumbers) {
+            txtNumber.gameObject.SetActive(isShow);
+        }
+        foreach (Image imgSuit in _imgSuits) {
+            imgSuit.gameObject.SetActive(isShow);
         }
     }
 
@@ -215,13 +240,16 @@ public class Card : MonoBehaviour, IPointerClickHandler, IDragHandler, IEndDragH
     }
 
     /// <summary>
-    /// A short pulse when the card lands.
+    /// A short flash and pulse when the card lands.
     /// </summary>
     public void PlayCardEffect() {
         transform.DOKill();
         transform.localScale = Vector3.one;
+        _goEffect.SetActive(true);
         transform.DOScale(1.1f, 0.1f).onComplete += () => {
-            transform.DOScale(1f, 0.1f);
+            transform.DOScale(1f, 0.1f).onComplete += () => {
+                _goEffect.SetActive(false);
+            };
         };
     }
 
@@ -245,6 +273,7 @@ public class Card : MonoBehaviour, IPointerClickHandler, IDragHandler, IEndDragH
         OldParent = null;
         IsBack = true;
         EndHint();
+        _goEffect.SetActive(false);
     }
 
     bool IsTouchable() {

@@ -146,7 +146,11 @@ public class CardTableTests
 
         Card five = piles[3].LastCard;
         Card under = piles[3].ListCards[2];
-        TapCard(five);
+        Engine.Tap(five.gameObject);
+        GameHarness.Wait(0.3f);
+        // A card landing with nothing on it flashes.
+        Assert.True(five.transform.Find("Effect").gameObject.activeSelf);
+        GameHarness.Wait(0.3f);
         Assert.Same(five, piles[2].LastCard);
         Assert.False(under.IsBack);
         Assert.Equal("Moves: 2", GameHarness.Find("TopBar/TxtMoves").GetComponent<UnityEngine.UI.Text>().text);
@@ -161,7 +165,7 @@ public class CardTableTests
 
         Card five = piles[3].LastCard;
         Vector3 target = piles[2].LastCard.transform.position;
-        Engine.Drag(five.gameObject, new Vector2(target.x + 30, target.y - 60));
+        Engine.Drag(five.gameObject, new Vector2(target.x, target.y - 60));
         GameHarness.Wait(0.5f);
         Assert.Same(five, piles[2].LastCard);
         Near(target - new Vector3(0, GameplayScene._cardSpacingY), five.transform.position);
