@@ -47,7 +47,7 @@ while ((line = Console.ReadLine()) != null)
             Screen.height = landscape ? 1080 : 1920;
             break;
         case "focus":
-            Engine.SendFocus(false);
+            Engine.SendFocus(words.Length > 1 && words[1] == "on");
             break;
         case "quit":
             Engine.Quit();

@@ -414,7 +414,7 @@ public class GameController : MonoBehaviour {
         if (hasFocus == false) {
             // Losing focus saves the game in progress through the scene's quit handler, since a
             // mobile app may be killed without a quit event.
-            if (MyUGUIManager.Instance.CurrentScene != null && MyUGUIManager.Instance.CurrentScene.ID == ESceneID.GamePlayScene) {
+            if (MyUGUIManager.Instance.CurrentScene != null && (MyUGUIManager.Instance.CurrentScene.ID == ESceneID.GamePlayScene || MyUGUIManager.Instance.CurrentScene.ID == ESceneID.GamePlaySceneLandscape)) {
                 GameplayScene _curScene = (GameplayScene)MyUGUIManager.Instance.CurrentScene;
                 _curScene.OnApplicationQuit();
             }
@@ -427,7 +427,7 @@ public class GameController : MonoBehaviour {
     }
 
     void OnApplicationQuit() {
-        if (MyUGUIManager.Instance.CurrentScene != null && MyUGUIManager.Instance.CurrentScene.ID == ESceneID.GamePlayScene) {
+        if (MyUGUIManager.Instance.CurrentScene != null && (MyUGUIManager.Instance.CurrentScene.ID == ESceneID.GamePlayScene || MyUGUIManager.Instance.CurrentScene.ID == ESceneID.GamePlaySceneLandscape)) {
             GameplayScene _curScene = (GameplayScene)MyUGUIManager.Instance.CurrentScene;
             _curScene.OnApplicationQuit();
         }

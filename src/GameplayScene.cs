@@ -641,6 +641,7 @@ public class GameplayScene : MyUGUIScene
                     cardAnimation.gameObject.SetActive(false);
                     cardAnimation.Reset();
                     MyPoolManager.Instance.Return(cardAnimation.gameObject);
+                    _listCardAnimations.Remove(cardAnimation);
                     card.UpdateSize();
                     card.gameObject.SetActive(true);
                     card.AllowTouch = true;

@@ -358,6 +358,26 @@ public class CardTableTests
         int next = Stock(scene).Peek();
         DrawStock();
         Assert.Equal(next, Waste(scene).Last().CardID);
+
+        // A game in the landscape view is saved too, on focus loss as on quitting.
+        GameHarness.Restart();
+        GameHarness.Tap("Bot/Dim/ButtonSetting");
+        GameHarness.Tap("Rotate/Toggle");
+        GameHarness.Tap("Close");
+        Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
+        Screen.width = 1920;
+        Screen.height = 1080;
+        GameHarness.Tap("Mid/ButtonRandom");
+        Act("Levels/Level (1)");
+        scene = GameHarness.Scene<GameplayScene>();
+        Assert.Equal(ESceneID.GamePlaySceneLandscape, scene.ID);
+        Act("CardDeckContainer/CardDeck");
+        Engine.SendFocus(false);
+        Assert.Equal(scene._moves, DataManager.GetGameState().Moves);
+        Act("CardDeckContainer/CardDeck");
+        int moves = scene._moves;
+        GameHarness.Restart();
+        Assert.Equal(moves, DataManager.GetGameState().Moves);
     }
 
     [Fact]

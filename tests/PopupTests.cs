@@ -53,6 +53,10 @@ public class PopupTests
         Assert.Equal("On", TextAt("Rotate/Toggle/Text"));
         GameHarness.Tap("Close");
         Assert.Null(GameHarness.Find("Rotate/Toggle"));
+        // A level game played in portrait goes on in landscape, then in portrait again.
+        OpenLevel(1);
+        GameHarness.Tap("FoundationContainer/CardDeck");
+        GameHarness.Tap("MenuBar/BtnBack");
 
         Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
         Screen.width = 1920;
@@ -63,16 +67,21 @@ public class PopupTests
         // The game sizes its cards for landscape only when DataManager allows rotation too.
         GameHarness.Tap("Play");
         Assert.Equal(2.1f, GameController.Instance.CardRatio);
-
-        // Turned off again, the next game opens in portrait however the device lies.
         GameHarness.Tap("TopBar/ButtonBack");
         GameHarness.Tap("Home");
+        OpenLevel(1);
+        Assert.Equal(ESceneID.GamePlaySceneLandscape, MyUGUIManager.Instance.CurrentScene.ID);
+        GameHarness.Tap("CardDeckContainer/CardDeck");
+        GameHarness.Tap("MenuBar/BtnBack");
+
+        // Turned off again, the next game opens in portrait however the device lies.
         GameHarness.Tap("Bot/Dim/ButtonSetting");
         Assert.Equal("On", TextAt("Rotate/Toggle/Text"));
         GameHarness.Tap("Rotate/Toggle");
         GameHarness.Tap("Close");
-        GameHarness.Tap("Mid/ButtonWinning");
+        OpenLevel(1);
         Assert.Equal(ESceneID.GamePlayScene, MyUGUIManager.Instance.CurrentScene.ID);
+        Assert.Equal(28, GameHarness.Find("CardPileContainer").GetComponentsInChildren<Card>().Length);
     }
 
     [Fact]
@@ -220,22 +229,26 @@ public class PopupTests
     public void AutoComplete_YesPlaysTheGameOut()
     {
         GameHarness.Boot();
-        // A saved level 1 game: the four kings left on the table, the heart queen on its king.
+        // A saved level 1 game: clubs and diamonds complete, the spade and heart kings and the
+        // heart queen on the table, the heart jack and the spade queen in the stock. The queen
+        // goes onto the spade king, so auto-complete starts with a draw that fits a foundation.
         GameStateData state = new GameStateData();
-        int[] lastInFoundation = { 11, 24, 37, 49 };
+        int[] lastInFoundation = { 10, 25, 38, 48 };
         for (int i = 0; i < 4; i++)
         {
             state.ListFoundationPile[i].LastCard = new CardData { ID = lastInFoundation[i] };
-            state.ListPiles[i].ListCards.Add(new CardData { ID = 13 * i + 12 });
         }
-        state.ListPiles[3].ListCards.Add(new CardData { ID = 50 });
+        state.ListPiles[0].ListCards.Add(new CardData { ID = 12 });
+        state.ListPiles[1].ListCards.Add(new CardData { ID = 50 });
+        state.ListPiles[2].ListCards.Add(new CardData { ID = 51 });
+        state.ListCardInDeckIDs.AddRange(new[] { 49, 11 });
         DataManager.CurrentLevel = 1;
         DataManager.DateTimePlay = new DateTime(2024, 1, 1);
         DataManager.SaveGameState(state);
         OpenLevel(1);
 
         List<CardPile> piles = GameHarness.Get<List<CardPile>>(Game(), "_listCardPiles");
-        Engine.Tap(piles[3].LastCard.gameObject);
+        Engine.Tap(piles[1].LastCard.gameObject);
         GameHarness.Wait(1);
         Assert.Equal("Do you want to auto complete", TextAt("Title"));
         GameHarness.Tap("Right");

@@ -34,7 +34,7 @@ namespace UnityEngine
             PlayerPrefs.DropCache();
         }
 
-        // Layout pass, pending Start, Update, coroutines, tweens, LateUpdate, then clean-up.
+        // Layout pass, pending Start, Update, tweens, coroutines, LateUpdate, then clean-up.
         public static void Frame(float deltaTime = 1f / 60f)
         {
             _frame++;
@@ -55,8 +55,8 @@ namespace UnityEngine
             {
                 if (b.isActiveAndEnabled && b._started) b.Send(Behaviour.Message.Update);
             }
-            StepCoroutines();
             TweenManager.Step(deltaTime);
+            StepCoroutines();
             foreach (Behaviour b in Behaviours())
             {
                 if (b.isActiveAndEnabled && b._started) b.Send(Behaviour.Message.LateUpdate);
