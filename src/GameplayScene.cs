@@ -2147,7 +2147,14 @@ public class GameplayScene : MyUGUIScene
                 cardOutDeck.OnDragCardDelegate = OnDragCard;
                 cardOutDeck.OnEndDragDelegate = OnEndDragCard;
                 cardOutDeck.gameObject.SetActive(true);
-                cardOutDeck.transform.SetParent(_foundationContainer.transform, true);
+                if (_cardDeckContainer == null)
+                {
+                    cardOutDeck.transform.SetParent(_foundationContainer.transform, true);
+                }
+                else
+                {
+                    cardOutDeck.transform.SetParent(_cardDeckContainer.transform, true);
+                }
                 cardOutDeck.transform.localScale = Vector3.one;
                 cardOutDeck.transform.localPosition = _cardInDeckPosition;
                 cardOutDeck.transform.SetAsLastSibling();

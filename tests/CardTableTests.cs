@@ -375,6 +375,16 @@ public class CardTableTests
         Engine.SendFocus(false);
         Assert.Equal(scene._moves, DataManager.GetGameState().Moves);
         Act("CardDeckContainer/CardDeck");
+        // Undoing a recycle puts the waste back in the deck container, where it was drawn.
+        while (Stock(scene).Count > 0)
+        {
+            Act("CardDeckContainer/CardDeck");
+        }
+        Vector3 top = Waste(scene).Last().transform.position;
+        Act("CardDeckContainer/CardDeck");
+        Act("MenuBar/BtnUndo");
+        Assert.Same(GameHarness.Find("CardDeckContainer").transform, Waste(scene).Last().transform.parent);
+        Near(top, Waste(scene).Last().transform.position);
         int moves = scene._moves;
         GameHarness.Restart();
         Assert.Equal(moves, DataManager.GetGameState().Moves);
