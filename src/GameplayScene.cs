@@ -508,7 +508,9 @@ public class GameplayScene : MyUGUIScene
                     cardOutDeck.transform.localScale = Vector3.one;
                     // Only the last three waste cards get distinct slots. For example, with 5
                     // cards, i = 0..4 maps to -2..2, and this is clamped to 0, 0, 0, 1, 2.
-                    cardOutDeck.transform.localPosition = GetCardOutDeckPosition(i - stateData.ListCardOutDeckIDs.Count + 3);
+                    int cardOutDeckIndex = i - stateData.ListCardOutDeckIDs.Count + 3;
+                    cardOutDeck.CardOutDeckIndex = cardOutDeckIndex < 0 ? 0 : cardOutDeckIndex;
+                    cardOutDeck.transform.localPosition = GetCardOutDeckPosition(cardOutDeck.CardOutDeckIndex);
                     cardOutDeck.UpdateSize();
 
                     _listCardOutDeck.Add(cardOutDeck);
@@ -592,7 +594,7 @@ public class GameplayScene : MyUGUIScene
                     card.transform.localScale = Vector3.one;
                     if (MyUGUIManager.Instance.CurrentScene.ID == ESceneID.GamePlayScene)
                     {
-                        if (card.IsBack)
+                        if (prevCard.IsBack)
                         {
                             card.transform.position = prevCard.transform.position + new Vector3(0, -_cardBackSpacingY);
                         }
@@ -907,6 +909,7 @@ public class GameplayScene : MyUGUIScene
             Debug.Log("OnDragCard");
             _selectedCard = selectedCard;
             _selectedCard.transform.DOKill();
+            _selectedCardPosition = _selectedCard.transform.position;
 
             _selectedCard.OldParent = selectedCard.transform.parent;
             _selectedCard.transform.SetParent(_cardMover.transform, true);
@@ -985,13 +988,14 @@ public class GameplayScene : MyUGUIScene
         else
         {
             // Each draw pulls one card and records its own undo step, so a three-card draw is
-            // three single draws.
-            MoveCardOutDeck();
+            // three single draws. They are undone together only when all three come out.
+            bool isMove3Card = DataManager.IsMove3Card && _cardIDs.Count >= 3;
+            MoveCardOutDeck(isMove3Card);
             // Move 1 then by auto, we still need to move 1 each times
             if (DataManager.IsMove3Card)
             {
-                MoveCardOutDeck();
-                MoveCardOutDeck();
+                MoveCardOutDeck(isMove3Card);
+                MoveCardOutDeck(isMove3Card);
             }
         }
     }
@@ -2156,7 +2160,7 @@ public class GameplayScene : MyUGUIScene
                     cardOutDeck.transform.SetParent(_cardDeckContainer.transform, true);
                 }
                 cardOutDeck.transform.localScale = Vector3.one;
-                cardOutDeck.transform.localPosition = _cardInDeckPosition;
+                cardOutDeck.transform.localPosition = GetCardOutDeckPosition(0);
                 cardOutDeck.transform.SetAsLastSibling();
                 cardOutDeck.UpdateSize();
                 _listCardOutDeck.Add(cardOutDeck);
@@ -2349,9 +2353,10 @@ public class GameplayScene : MyUGUIScene
     }
     /// <summary>
     /// Draws one stock card onto the waste. The card takes slot min(count, 2), the two cards
-    /// beneath it shift to slots 1 and 0, and one undo step is recorded.
+    /// beneath it shift to slots 1 and 0, and one undo step is recorded, marked as part of a full
+    /// three-card draw when isMove3Card is set.
     /// </summary>
-    private void MoveCardOutDeck()
+    private void MoveCardOutDeck(bool isMove3Card = false)
     {
         // Input is re-enabled even when the stock is empty, so a deck tap never leaves touch
         // locked.
@@ -2428,7 +2433,7 @@ public class GameplayScene : MyUGUIScene
         undoData.OldPosition = cardOutDeck.transform.position;
         undoData.OldPositionType = UndoData.EPositionType.CardInDeck;
         undoData.CurrentPositionType = UndoData.EPositionType.CardOutDeck;
-        undoData.IsMove3Card = DataManager.IsMove3Card;
+        undoData.IsMove3Card = isMove3Card;
 
         _stackUndo.Push(undoData);
         if (_cardIDs.Count == 0)
@@ -2676,11 +2681,12 @@ public class GameplayScene : MyUGUIScene
             OnTimes();
         }
 
-        if (Input.GetKeyUp(KeyCode.W))
+        // The win and lose keys are for development builds only.
+        if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.W))
         {
             ShowEffectWin();
         }
-        if (Input.GetKeyUp(KeyCode.L))
+        if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.L))
         {
             DoLoseGame();
         }

@@ -702,7 +702,14 @@ public class LogicHandler
 					randomIndex = UnityEngine.Random.Range(tmpListPile[randomCardPile].Count / 2, tmpListPile[randomCardPile].Count);
 				}
 
-				tmpListPile[randomCardPile][randomIndex] = i * 13;
+				if (tmpListPile[randomCardPile][randomIndex] != -1)
+				{
+					listID.Add(i * 13);
+				}
+				else
+				{
+					tmpListPile[randomCardPile][randomIndex] = i * 13;
+				}
 			}
 			else
 			{

@@ -179,6 +179,19 @@ public class CardTableTests
         Assert.Same(ten, piles[4].LastCard);
         Assert.Same(parent, ten.transform.parent);
         Near(home, ten.transform.position);
+
+        // A waste card dragged onto a column goes back to its slot on undo.
+        Stock(scene).Pop();
+        Stock(scene).Push(NineHearts);
+        DrawStock();
+        Card nine = Waste(scene).Last();
+        home = nine.transform.position;
+        target = piles[5].LastCard.transform.position;
+        Engine.Drag(nine.gameObject, new Vector2(target.x, target.y - 60));
+        GameHarness.Wait(0.5f);
+        Assert.Same(nine, piles[5].LastCard);
+        Act("MenuBar/BtnUndo");
+        Near(home, nine.transform.position);
     }
 
     [Fact]
@@ -238,6 +251,23 @@ public class CardTableTests
         Assert.Equal(drawn, Table(scene));
         Assert.Empty(Stock(scene));
         Assert.True(Waste(scene).Last().AllowTouch);
+
+        // Three-card draws from a stock of two take one undo a card, and the draw before them stays.
+        DrawStock();
+        DataManager.IsMove3Card = false;
+        DrawStock();
+        DataManager.IsMove3Card = true;
+        while (Stock(scene).Count > 2)
+        {
+            DrawStock();
+        }
+        string two = Table(scene);
+        DrawStock();
+        Act("MenuBar/BtnUndo");
+        Act("MenuBar/BtnUndo");
+        Assert.Equal(two, Table(scene));
+        Act("MenuBar/BtnUndo");
+        Assert.Equal(5, Stock(scene).Count);
     }
 
     [Fact]
@@ -381,10 +411,12 @@ public class CardTableTests
             Act("CardDeckContainer/CardDeck");
         }
         Vector3 top = Waste(scene).Last().transform.position;
+        Vector3 bottom = Waste(scene).First().transform.position;
         Act("CardDeckContainer/CardDeck");
         Act("MenuBar/BtnUndo");
         Assert.Same(GameHarness.Find("CardDeckContainer").transform, Waste(scene).Last().transform.parent);
         Near(top, Waste(scene).Last().transform.position);
+        Near(bottom, Waste(scene).First().transform.position);
         int moves = scene._moves;
         GameHarness.Restart();
         Assert.Equal(moves, DataManager.GetGameState().Moves);

@@ -5,6 +5,11 @@ namespace UnityEngine
 {
     public static class Debug
     {
+        /// <summary>
+        /// False, as in a release build; a host that runs a development build sets it.
+        /// </summary>
+        public static bool isDebugBuild { get; set; }
+
         public static void Log(object message)
         {
             Console.Error.WriteLine(message);
