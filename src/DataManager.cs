@@ -105,7 +105,7 @@ public class DataManager
     {
         _currentLevel = -1;
 
-        _maxLevel = PlayerPrefs.GetInt(SAVENAME_DATE_TIME, 1);
+        _maxLevel = PlayerPrefs.GetInt(SAVENAME_CURRENT_LEVEL, 1);
 
         _totalCup = GetTotalCup();
 
@@ -122,8 +122,6 @@ public class DataManager
     {
         Debug.Log("Save Game");
         ResetGameState();
-
-        int currentLevel = DataManager.CurrentLevel;
 
         switch (mode)
         {
@@ -198,11 +196,11 @@ public class DataManager
 
                 // Rank is the first slot the time does not exceed; with the example above 55
                 // returns 2. A time slower than all three returns -1.
-                if (times <= GetBestTime(0))
+                if (times <= GetBestTime(TopSaveType.Fast))
                     return 1;
-                if (times <= GetBestTime(1))
+                if (times <= GetBestTime(TopSaveType.Medium))
                     return 2;
-                if (times <= GetBestTime(2))
+                if (times <= GetBestTime(TopSaveType.Slow))
                     return 3;
 
                 break;
@@ -416,7 +414,7 @@ public class DataManager
         if (CurrentLevel == _maxLevel)
         {
             _maxLevel++;
-            PlayerPrefs.SetInt(SAVENAME_DATE_TIME, _maxLevel);
+            PlayerPrefs.SetInt(SAVENAME_CURRENT_LEVEL, _maxLevel);
         }
     }
 
@@ -429,7 +427,7 @@ public class DataManager
         if (_maxLevel < CurrentLevel)
         {
             _maxLevel = CurrentLevel;
-            PlayerPrefs.SetInt(SAVENAME_DATE_TIME, _maxLevel);
+            PlayerPrefs.SetInt(SAVENAME_CURRENT_LEVEL, _maxLevel);
         }
     }
 
@@ -695,7 +693,7 @@ public class DataManager
         get
         {
             // Needs LoadLevelData to have run first, because the general table is loaded there.
-            return _dictGeneral["rate_url_android"][0].ToString();
+            return _dictGeneral["rate_url_android"][0];
         }
     }
 
@@ -703,7 +701,7 @@ public class DataManager
     {
         get
         {
-            return _dictGeneral["more_game_url_android"][0].ToString();
+            return _dictGeneral["more_game_url_android"][0];
         }
     }
 
