@@ -414,19 +414,17 @@ public class LogicHandler
 		{
 			n--;
 			int randomIndex = UnityEngine.Random.Range(0, n + 1);
-			int index = listID[randomIndex];
+			int tmp = listID[randomIndex];
 			listID[randomIndex] = listID[n];
-			listID[n] = index;
+			listID[n] = tmp;
 		}
 	}
 
 	public static void ShuffleNewCard(List<int> listID)
 	{
-		// Clear runs first, so count is always 0. The layout is rebuilt from scratch: 52 IDs, with
-		// the 28 column slots (1+2+...+7) appended after the shuffled stock.
+		// The layout is rebuilt from scratch: 52 IDs, with the 28 column slots (1+2+...+7)
+		// appended after the shuffled stock.
 		listID.Clear();
-
-		int count = listID.Count;
 
 		List<int> listPileRandom = new List<int>();
 		List<List<int>> tmpListPile = new List<List<int>>();
@@ -485,8 +483,8 @@ public class LogicHandler
 				int minIndex = tmpListPile[randomCardPile].Count - 2;
 				minIndex = minIndex < 0 ? 0 : minIndex;
 
-				int count2 = tmpListPile[randomCardPile].Count;
-				int randomIndex = UnityEngine.Random.Range(minIndex, count2);
+				int pileSize = tmpListPile[randomCardPile].Count;
+				int randomIndex = UnityEngine.Random.Range(minIndex, pileSize);
 				if (tmpListPile[randomCardPile][randomIndex] != -1)
 				{
 					// i * 13 is the ace of suit i, placed by the same rule as the kings.
@@ -500,11 +498,11 @@ public class LogicHandler
 				// If a column now has an ace low and a king at its last slot, the two swap so the
 				// king ends up lower in the column than the ace. An empty slot holds -1, and -1 %
 				// 13 is -1 in C#, so an unfilled slot never matches either test.
-				if (tmpListPile[randomCardPile][minIndex] % 13 == 0 && tmpListPile[randomCardPile][count2 - 1] % 13 == 12)
+				if (tmpListPile[randomCardPile][minIndex] % 13 == 0 && tmpListPile[randomCardPile][pileSize - 1] % 13 == 12)
 				{
 					int rank = tmpListPile[randomCardPile][minIndex];
-					tmpListPile[randomCardPile][minIndex] = tmpListPile[randomCardPile][count2 - 1];
-					tmpListPile[randomCardPile][count2 - 1] = rank;
+					tmpListPile[randomCardPile][minIndex] = tmpListPile[randomCardPile][pileSize - 1];
+					tmpListPile[randomCardPile][pileSize - 1] = rank;
 				}
 			}
 			else
@@ -600,9 +598,6 @@ public class LogicHandler
 		while (listNumber.Count > 0)
 		{
 			int rank = listNumber[UnityEngine.Random.Range(0, listNumber.Count)];
-			// number and cardsuit are computed here but not used afterwards.
-			int number = rank % 13 + 1;
-			int cardsuit = rank / 13;
 
 			listNumber.Remove(rank);
 
@@ -647,12 +642,12 @@ public class LogicHandler
 		{
 			n--;
 			int randomIndex = UnityEngine.Random.Range(0, n + 1);
-			int index = listID[randomIndex];
+			int tmp = listID[randomIndex];
 			listID[randomIndex] = listID[n];
 			// Deals from the end of listID: the loop below appends piles 6 down to 0, each from
 			// its last slot to its first, so the first slot of pile 0 lands last in the list. The
 			// shuffled stock sits in front of them and stays in the deck.
-			listID[n] = index;
+			listID[n] = tmp;
 		}
 
 		// This order has to match the order the caller pops or reads IDs when it lays out the
@@ -669,8 +664,6 @@ public class LogicHandler
 	public static void ShuffleNewCard_Backup(List<int> listID)
 	{
 		listID.Clear();
-
-		int count = listID.Count;
 
 		List<int> listPileRandom = new List<int>();
 		List<List<int>> tmpListPile = new List<List<int>>();
@@ -718,7 +711,7 @@ public class LogicHandler
 		}
 
 
-		int dem = 0;
+		int cardCount = 0;
 		List<int> listRank = new List<int>();
 		for (int i = 1; i < 13; i++)
 		{
@@ -730,7 +723,7 @@ public class LogicHandler
 
 		while (listRank.Count > 0)
 		{
-			dem++;
+			cardCount++;
 			int rank = listRank[UnityEngine.Random.Range(0, listRank.Count)];
 			listRank.Remove(rank);
 
@@ -771,7 +764,7 @@ public class LogicHandler
 			}
 		}
 
-		Debug.Log("Card count: " + dem);
+		Debug.Log("Card count: " + cardCount);
 
 		//Knuth shuffle algorithm :: courtesy of Wikipedia :)
 		int n = listID.Count;
@@ -779,9 +772,9 @@ public class LogicHandler
 		{
 			n--;
 			int randomIndex = UnityEngine.Random.Range(0, n + 1);
-			int index = listID[randomIndex];
+			int tmp = listID[randomIndex];
 			listID[randomIndex] = listID[n];
-			listID[n] = index;
+			listID[n] = tmp;
 		}
 
 		for (int i = tmpListPile.Count - 1; i >= 0; i--)
@@ -831,7 +824,7 @@ public class LogicHandler
 					// Works out where the card should return to: one card spacing below the old
 					// column's current last card. A face-down card uses the tighter back spacing.
 					// Outside the gameplay scene a scaled spacing is used.
-					Vector3 position = undoData.OldPosition = cardPiles[undoData.OldPile].LastCard.transform.position;
+					Vector3 position = lastCard.transform.position;
 					if (MyClasses.UI.MyUGUIManager.Instance.CurrentScene.ID == MyClasses.UI.ESceneID.GamePlayScene)
 					{
 						if (undoData.IsTopCardBack)
