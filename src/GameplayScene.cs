@@ -89,7 +89,7 @@ public class GameplayScene : MyUGUIScene
                 GameObject pile = Instantiate(_prefabcardPile);
                 pile.transform.SetParent(_cardPileContainer.transform, true);
                 pile.transform.localScale = Vector3.one;
-                pile.transform.localPosition = new Vector3(0, 0, 0);
+                pile.transform.localPosition = Vector3.zero;
                 pile.GetComponent<RectTransform>().sizeDelta = _cardSize;
                 pile.GetComponent<CardPile>().PileIndex = i;
                 _listCardPiles.Add(pile.GetComponent<CardPile>());
@@ -104,7 +104,7 @@ public class GameplayScene : MyUGUIScene
                 GameObject foundationPile = Instantiate(_prefabfoundationPile);
                 foundationPile.transform.SetParent(_foundationContainer.transform, true);
                 foundationPile.transform.localScale = Vector3.one;
-                foundationPile.transform.localPosition = new Vector3(0, 0, 0);
+                foundationPile.transform.localPosition = Vector3.zero;
                 foundationPile.GetComponent<RectTransform>().sizeDelta = _cardSize;
                 foundationPile.GetComponent<FoundationPile>().FoundationPileIndex = i;
                 _listFoundationPiles.Add(foundationPile.GetComponent<FoundationPile>());
@@ -116,13 +116,6 @@ public class GameplayScene : MyUGUIScene
         /// 1. Calculate Width and Height of card pile in portrait and landscape mode
 
         var backgroundPosition = Vector3.zero;
-        // This is integer division, so the cell width is truncated. For example, 1080 / 7 gives
-        // 154.
-        var widthEachCell = Screen.width / _totalCardPile;
-        // The free width is split into the gaps between piles, with two half-gaps per gap. For
-        // example, 7 cards 140 wide on a 1080 screen leave 100, and 100 / 12 ≈ 8.33.
-        float spacingXBoard = Screen.width - _totalCardPile * _cardSize.x;
-        spacingXBoard /= (_totalCardPile - 1) * 2;
 
         // Do not cheat landscape. Do normal landscape
         if (!GameController.Instance.IsCheatLandscape && MyUGUIManager.Instance.CurrentScene.ID == ESceneID.GamePlayScene)
@@ -830,7 +823,7 @@ public class GameplayScene : MyUGUIScene
         }
 
         bool allowMove = true;
-        bool isCanPutCardInFoundationPile = false;
+        bool isCanPutCard = false;
         int cardPileIndex = -1;
 
         // check is right move toward foundation pile
@@ -841,7 +834,7 @@ public class GameplayScene : MyUGUIScene
             if (LogicHandler.IsRightMove(foundationPile.LastCard, selectedCard, true))
             {
                 cardPileIndex = i; // The destination
-                isCanPutCardInFoundationPile = true;
+                isCanPutCard = true;
                 break;
             }
         }
@@ -855,16 +848,15 @@ public class GameplayScene : MyUGUIScene
                 if (LogicHandler.IsRightMove(cardPile.LastCard, selectedCard, false))
                 {
                     cardPileIndex = i;  // The destination
-                    // The same flag marks a target found on either a foundation or a pile.
                     // cardPileIndex then means a pile index.
-                    isCanPutCardInFoundationPile = true;
+                    isCanPutCard = true;
                     break;
                 }
             }
         }
 
         // If check YES
-        if (isCanPutCardInFoundationPile)
+        if (isCanPutCard)
         {
             selectedCard.transform.DOKill();
             _selectedCardPosition = selectedCard.transform.position;
@@ -929,9 +921,9 @@ public class GameplayScene : MyUGUIScene
             Vector3 mousePointInSpace = eventData.position;
             mousePointInSpace.z = -250;
 
-            Vector3 delta = (MyUGUIManager.Instance.Camera.ScreenToWorldPoint(mousePointInSpace));
-            delta.z = 0;
-            _selectedCard.transform.position = delta + _selectedCard.TouchOffsetDistance;
+            Vector3 pointerPosition = MyUGUIManager.Instance.Camera.ScreenToWorldPoint(mousePointInSpace);
+            pointerPosition.z = 0;
+            _selectedCard.transform.position = pointerPosition + _selectedCard.TouchOffsetDistance;
             // The screen position is kept for CheckCard, which picks the target column from it.
             _selectedCard.PositionInCanvas = eventData.position;
         }
@@ -944,8 +936,6 @@ public class GameplayScene : MyUGUIScene
 
         if (!_allowTouchCard)
             return;
-
-        Vector3 curPos = selectedCard.transform.position;
 
         if (_selectedCard != selectedCard) Debug.Log("_selectedCard != selectedCard");
         if (_selectedCard == null) Debug.Log("_selectedCard == null");
@@ -1115,9 +1105,9 @@ public class GameplayScene : MyUGUIScene
         }
 
         float cardHeight = selectedCard.transform.position.y + _cardSize.y / 2;
-        for (int postList = 0; postList < amountOfCheck; postList++)
+        for (int checkIndex = 0; checkIndex < amountOfCheck; checkIndex++)
         {
-            if (postList == 1)
+            if (checkIndex == 1)
             {
                 newPileIndex = otherCardPileIndex;
             }
@@ -1221,7 +1211,7 @@ public class GameplayScene : MyUGUIScene
             {
                 // After a miss on the first of two columns, the card does not move back yet, so
                 // the second column can still be tried.
-                if (postList == 0 && amountOfCheck == 2)
+                if (checkIndex == 0 && amountOfCheck == 2)
                 {
                     continue;
                 }
@@ -1563,8 +1553,8 @@ public class GameplayScene : MyUGUIScene
             Debug.Log("pileToFoundation = LogicHandler.CheckHintCardPiles");
             totalDelay += _highLightTime;
             Card card = _listCardPiles[(int)pileToFoundation.x].ListCards[(int)pileToFoundation.y];
-            Card cardToMove = _listCardPiles[(int)pileToFoundation.z].ListCards[(int)pileToFoundation.w];
-            Vector3 destination = cardToMove.transform.position + new Vector3(0, -_cardSpacingY);
+            Card destinationCard = _listCardPiles[(int)pileToFoundation.z].ListCards[(int)pileToFoundation.w];
+            Vector3 destination = destinationCard.transform.position + new Vector3(0, -_cardSpacingY);
             coroutine += _listCoroutines.Count.ToString();
             _listCoroutines.Add(coroutine);
             MyCoroutiner.Start(coroutine, HighLightHint(isCheckLose, card, destination, totalDelay));
@@ -1910,16 +1900,6 @@ public class GameplayScene : MyUGUIScene
         switch (GameMode)
         {
             case EGameMode.RandomShuffle:
-                float bestTime = DataManager.GetLevelBestTime();
-                if (bestTime == 0)
-                {
-                    bestTime = _currentTimes;
-                }
-                else if (bestTime > _currentTimes)
-                {
-                    bestTime = _currentTimes;
-                }
-
                 int star = 1;
                 LevelData levelData = DataManager.GetLevelData(DataManager.CurrentLevel);
                 if (levelData != null)
@@ -2168,16 +2148,16 @@ public class GameplayScene : MyUGUIScene
             // Only the last three rebuilt waste cards fly out from the deck into slots 0 to 2.
             int index = _listCardOutDeckIDs.Count - 3;
             index = index < 0 ? 0 : index;
-            int so = 0;
+            int slot = 0;
             for (int i = index; i < _listCardOutDeck.Count; i++)
             {
                 Card card = _listCardOutDeck[i];
                 card.gameObject.SetActive(true);
-                card.CardOutDeckIndex = so;
+                card.CardOutDeckIndex = slot;
                 card.transform.position = _cardDeck.transform.position;
-                card.transform.DOLocalMove(GetCardOutDeckPosition(so), _timeCardDeckMove, true).onComplete += OnCardDeckEndMove;
+                card.transform.DOLocalMove(GetCardOutDeckPosition(slot), _timeCardDeckMove, true).onComplete += OnCardDeckEndMove;
                 card.transform.SetAsLastSibling();
-                so++;
+                slot++;
             }
             _allowUndo = true;
             return;
@@ -2205,11 +2185,11 @@ public class GameplayScene : MyUGUIScene
                 // The two cards below the top waste card are moved back to slots 1 and 0.
                 if (_listCardOutDeck.Count >= 3)
                 {
-                    int so = 1;
+                    int slot = 1;
                     for (int i = _listCardOutDeck.Count - 1; i >= _listCardOutDeck.Count - 2; i--)
                     {
-                        _listCardOutDeck[i].transform.DOLocalMove(GetCardOutDeckPosition(so), _timeCardDeckMove);
-                        so--;
+                        _listCardOutDeck[i].transform.DOLocalMove(GetCardOutDeckPosition(slot), _timeCardDeckMove);
+                        slot--;
                     }
                 }
             }
