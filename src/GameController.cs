@@ -379,7 +379,7 @@ public class GameController : MonoBehaviour {
         // or when the cheat flag is set.
         if (DataManager.IsAllowRotate && (orientation == DeviceOrientation.LandscapeLeft || orientation == DeviceOrientation.LandscapeRight || _isCheatLandscape)) {
             // 11inch
-            whRatio = (float)Screen.width / (float)Screen.height;
+            whRatio = (float)Screen.width / Screen.height;
             
             // Landscape width over height; 2048x1536 gives about 1.33, which uses 1.8, and
             // 1920x1080 gives about 1.78, which uses 2.1.

@@ -143,7 +143,7 @@ public class MainMenuScene : MyUGUIScene
     private void _OnClickRate(PointerEventData arg0)
     {
         // Opening the popup is the whole effect. Its buttons handle the rest.
-        RatingPopup popup = MyUGUIManager.Instance.ShowPopup(EPopupID.RatingPopup) as RatingPopup;
+        MyUGUIManager.Instance.ShowPopup(EPopupID.RatingPopup);
     }
 
     private void _OnClickTheme(PointerEventData arg0)
@@ -153,6 +153,6 @@ public class MainMenuScene : MyUGUIScene
 
     private void _OnClickSetting(PointerEventData arg0)
     {
-        SettingPopup popup = MyUGUIManager.Instance.ShowPopup(EPopupID.SettingPopup) as SettingPopup;
+        MyUGUIManager.Instance.ShowPopup(EPopupID.SettingPopup);
     }
 }
