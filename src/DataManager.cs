@@ -23,8 +23,6 @@ public class DataManager
 
     private const string SAVENAME_TIME = "SAVENAME_TIME_";
 
-    private const string SAVENAME_DATE_TIME = "SAVENAME_DATE_TIME_";
-
     private const string SAVENAME_CURRENT_LEVEL = "SAVENAME_DATE_TIME_";
 
     private const string SAVENAME_BEST_SCORE = "SAVENAME_BEST_SCORE";
